@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Data.OleDb;
 using Bralerio.AppServices.DataAccess.IDAL.VMGold.MI;
-using Bralerio.Shared.BusinessObjects;
 using Bralerio.Shared.DataAccess;
 using Bralerio.Shared.VMGold;
 

@@ -11,7 +11,6 @@ using System.Data;
 using Bralerio.Shared.DataAccess;
 
 //Import AppEnvironment namespaces
-using Bralerio.Shared.VMGold.Common;
 using Bralerio.Shared.VMGold.MI;
 #endregion
 
