@@ -45,13 +45,18 @@ namespace System.Data.OleDb
 				else if (createTable && upper == "DATETIME")
 					tokens[i] = "DATETIME COLLATE JETDATE";
 			}
-			// Jet's + adds numbers and joins text: a + b becomes jet_add(a, b)
+			return Plus(tokens);
+		}
+
+		/// <summary>Jet's + adds numbers and joins text: a + b becomes jet_add(a, b), in its operands too.</summary>
+		private static string Plus(List<string> tokens)
+		{
 			for (int i = 0; i < tokens.Count; i++)
 			{
 				if (tokens[i] != "+")
 					continue;
 				int start = Operand(tokens, i, -1), end = Operand(tokens, i, 1);
-				string sum = "jet_add(" + string.Concat(tokens.GetRange(start, i - start)).Trim() + ", " + string.Concat(tokens.GetRange(i + 1, end - i)).Trim() + ")";
+				string sum = "jet_add(" + Plus(tokens.GetRange(start, i - start)).Trim() + ", " + Plus(tokens.GetRange(i + 1, end - i)).Trim() + ")";
 				tokens.RemoveRange(start, end - start + 1);
 				tokens.Insert(start, sum);
 				i = start;
