@@ -41,7 +41,9 @@ namespace Example
 
 			DataTable policy = dataLib.GetDataTable("SELECT 1 AS ProdId, 20 AS Term, 20 AS PremTerm, 500000 AS [Sum], 24000 AS AnnuPrem, 'Y' AS PremMode, 3 AS NoOfPrem, "
 				+ "#15/Jan/2024# AS CommDate, 'Y' AS PaymMode, 1 AS PremDepoKey, 24000 AS BasiPrem");
-			new CommissionCalculator(dataLib).SaveCommissionRecievable(policy);
+			dataLib.ExecuteNonQuery(CommandType.Text, "DELETE FROM UXCommReceivable WHERE PremDepoKey = 1");
+			ICommissionCalculatorDAL commissionCalculator = new CommissionCalculator(dataLib);
+			commissionCalculator.SaveCommissionRecievable(policy);
 			foreach (DataRow row in dataLib.GetDataTable("SELECT DueDate, PoliYear, CommReceivable FROM UXCommReceivable WHERE PremDepoKey = 1 ORDER BY DueDate").Rows)
 				Console.WriteLine("Commission receivable due " + ((DateTime)row["DueDate"]).ToString("dd/MMM/yyyy") + ", policy year " + row["PoliYear"] + ": " + row["CommReceivable"]);
 		}
