@@ -12,8 +12,8 @@ namespace System.Data.OleDb
 	internal static class JetSql
 	{
 		private const string Canonical = "yyyy-MM-dd HH:mm:ss";
-		private static readonly string[] DateFormats = { Canonical, "yyyy-MM-dd", "d/MMM/yyyy", "d-MMM-yyyy", "M/d/yyyy", "d/M/yyyy", "M-d-yyyy", "M/d/yyyy H:mm:ss", "d/MMM/yyyy H:mm:ss" };
-		private static readonly Regex Token = new Regex(@"'(?:[^']|'')*'|""(?:[^""]|"""")*""|#[^#]*#|\[[^\]]*\]|@@\w+|\w+|\s+|<>|<=|>=|.", RegexOptions.Singleline);
+		private static readonly string[] DateFormats = { Canonical, "d/MMM/yyyy", "M/d/yyyy", "M-d-yyyy" };
+		private static readonly Regex Token = new Regex(@"'(?:[^']|'')*'|#[^#]*#|\[[^\]]*\]|@@\w+|\w+|\s+|<>|<=|>=|.", RegexOptions.Singleline);
 		private static readonly string[] Keywords = { "AND", "OR", "NOT", "IN", "WHERE", "ON", "SELECT", "BETWEEN", "WHEN", "THEN", "ELSE", "FROM", "AS", "IS", "LIKE", "EXISTS", "HAVING", "BY", "VALUES", "SET" };
 
 		/// <summary>Jet SQL to SQLite SQL; names maps a saved query's parameters to what stands in for them.</summary>
