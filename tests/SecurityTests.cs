@@ -11,6 +11,7 @@ public class SecurityTests
 	[Theory]
 	[InlineData("key", "Policy 1001 ~ Rao ~ 24000")]
 	[InlineData("a longer key than eight", "")]
+	[InlineData("clé", "Policy 1001")]
 	public void EncryptsAndDecryptsStringsInEachForm(string key, string text)
 	{
 		string des = security.Encrypt(key, text), aes = security.Encrypt256(key, text);
@@ -31,6 +32,8 @@ public class SecurityTests
 
 		string plain = Path.GetTempFileName(), secret = Path.GetTempFileName(), back = Path.GetTempFileName();
 		File.WriteAllBytes(plain, data);
+		File.WriteAllBytes(secret, new byte[5000]);
+		File.WriteAllBytes(back, new byte[5000]);
 		security.EncryptFile256("key", plain, secret);
 		security.DecryptFile256("key", secret, back);
 		Assert.Equal(data, File.ReadAllBytes(back));

@@ -38,6 +38,7 @@ namespace Bralerio.Shared {
                 strKey = strKey.Substring(0, 24);
 
                 inputByteArray = objUTF8Encoding.GetBytes(strKey);
+                Array.Resize(ref inputByteArray, 24);
                 return inputByteArray;
 
             }
@@ -66,6 +67,7 @@ namespace Bralerio.Shared {
                 strKey = strKey.Substring(0, 8);
                 
                 inputByteArray = objUTF8Encoding.GetBytes(strKey);
+                Array.Resize(ref inputByteArray, 8);
 
                 return inputByteArray;
 
@@ -150,6 +152,10 @@ namespace Bralerio.Shared {
                 objUTF8Encoding = null;
                 inputByteArray = null;
                 inString = null;
+                if (cryptStream != null)
+                    cryptStream.Dispose();
+                if (objSymmetric != null)
+                    objSymmetric.Dispose();
                 memStream = null;
                 objSymmetric = null;
                 cryptStream = null;
@@ -192,6 +198,10 @@ namespace Bralerio.Shared {
                 objUTF8Encoding = null;
                 byteKey = null;
                 bytestrString = null;
+                if (cryptStream != null)
+                    cryptStream.Dispose();
+                if (objSymmetric != null)
+                    objSymmetric.Dispose();
                 objMemoryStream = null;
                 objSymmetric = null;
                 cryptStream = null;
@@ -238,6 +248,10 @@ namespace Bralerio.Shared {
                 objUTF8Encoding = null;
                 inputByteArray = null;
                 inString = null;
+                if (cryptStream != null)
+                    cryptStream.Dispose();
+                if (objSymmetric != null)
+                    objSymmetric.Dispose();
                 memStream = null;
                 objSymmetric = null;
                 cryptStream = null;
@@ -283,6 +297,10 @@ namespace Bralerio.Shared {
                 objUTF8Encoding = null;
                 byteKey = null;
                 bytestrString = null;
+                if (cryptStream != null)
+                    cryptStream.Dispose();
+                if (objSymmetric != null)
+                    objSymmetric.Dispose();
                 objMemoryStream = null;
                 objSymmetric = null;
                 cryptStream = null;
@@ -419,7 +437,7 @@ namespace Bralerio.Shared {
             {
 
                 fileStreamInput = OpenFile(fileNameInput, FileMode.Open, FileAccess.Read);
-                fileStreamOutput = OpenFile(fileNameOutput, FileMode.OpenOrCreate, FileAccess.Write);
+                fileStreamOutput = OpenFile(fileNameOutput, FileMode.Create, FileAccess.Write);
                 memStreamOutput = EncryptStream256(strKey, fileStreamInput);
                 memStreamOutput.WriteTo(fileStreamOutput);
 
@@ -449,7 +467,7 @@ namespace Bralerio.Shared {
             {
 
                 fileStreamInput = OpenFile(fileNameInput, FileMode.Open, FileAccess.Read);
-                fileStreamOutput = OpenFile(fileNameOutput, FileMode.OpenOrCreate, FileAccess.Write);
+                fileStreamOutput = OpenFile(fileNameOutput, FileMode.Create, FileAccess.Write);
                 memStreamOutput = DecryptStream256(strKey, fileStreamInput);
 
                 memStreamOutput.WriteTo(fileStreamOutput);
