@@ -60,13 +60,15 @@ public class CalculatorTests : DbTest
 
 		Assert.Equal(25.0, One(Calculator.GetCommissionRate(1, 1, D(2026, 12, 18)))["Rate"]);
 		Assert.Equal(20.0, One(Calculator.GetCommissionRate(1, 1, D(2024, 3, 31)))["Rate"]);
+		Assert.Equal(25.0, One(InCulture("de-DE", () => Calculator.GetCommissionRate(1, 1, D(2026, 12, 18))))["Rate"]);
 	}
 
 	[Theory]
 	[InlineData("2026-12-18", 1800)]
-	[InlineData("2025-06-01", 1236)]
-	[InlineData("2020-04-01", 0)]
-	public void CalcServiceTaxAmtTakesTheLatestRateBeforeTheDate(string date, double tax)
+	[InlineData("2025-06-01", 1800)]
+	[InlineData("2025-05-31", 1236)]
+	[InlineData("2020-03-31", 0)]
+	public void CalcServiceTaxAmtTakesTheRateInEffectOnTheDate(string date, double tax)
 	{
 		Sql("INSERT INTO UCTaxRateMast (TaxID, WithEffeFrom, TaxRate) VALUES (1, #1/Apr/2020#, 12.36)");
 		Sql("INSERT INTO UCTaxRateMast (TaxID, WithEffeFrom, TaxRate) VALUES (1, #1/Jun/2025#, 18)");

@@ -7,7 +7,7 @@ using Xunit;
 public class CommissionCalculatorTests : DbTest
 {
 	private const string Rate = "INSERT INTO UXCommMast (ProdID, InsuID, wefDate, endDate, TermFrom, TermTo, PPtFrom, PPtTo, SumFrom, SumTo, AnnuPremFrom, AnnuPremTo, PoliYearFrom, PoliYearTo, Rate) "
-		+ "VALUES (1, 1, #1/Apr/2020#, #31/Dec/2099#, 5, 30, 5, 30, 50000, 5000000, 0, 30000, ?, ?, ?)";
+		+ "VALUES (1, 1, #1/Apr/2020#, #31/Dec/2099#, 5, 30, 5, 30, 50000, 5000000, 1000, 30000, ?, ?, ?)";
 
 	private ICommissionCalculatorDAL Calculator => new CommissionCalculator(Data);
 
@@ -50,6 +50,7 @@ public class CommissionCalculatorTests : DbTest
 	[InlineData("PremTerm", 4, 0)]
 	[InlineData("Sum", 40000, 0)]
 	[InlineData("PremMode", "M", 0)]
+	[InlineData("PremMode", "S", 3)]
 	[InlineData("AnnuPrem", 12000, 3)]
 	[InlineData("PaymMode", "S", 1)]
 	public void TakesOnlyTheRatesThatFitThePolicyAndPremium(string column, object value, int receivables)

@@ -117,11 +117,13 @@ public class CommonLibPolicyTests : DbTest
 
 		Assert.Equal(-3000.0, sum(lib.GetXIRR(5, 1, 1, 0, false)));
 		Assert.Equal(-1000.0, sum(lib.GetXIRR(5, 1, 1, 0, false, D(2024, 12, 31))));
+		Assert.Equal(-1000.0, sum(InCulture("de-DE", () => lib.GetXIRR(5, 1, 1, 0, false, D(2024, 12, 31)))));
 		Assert.Equal(0.0, sum(lib.GetXIRR(6, 1, 1, 0, false, D(2026, 12, 18))));
 		Assert.Equal(-3030.0, sum(lib.GetXIRR(0, 1, 1, 0, true, D(2026, 12, 18))));
 		Assert.Equal(-4100.0, sum(lib.GetXIRR(10, 0, XIRRType.XIRRGroup, false)));
 		Assert.Equal(-4130.0, sum(lib.GetXIRR(10, 0, XIRRType.XIRRGroup, true, D(2026, 12, 18))));
 		Assert.Equal(-3400.0, sum(lib.GetXIRR(1, 0, XIRRType.XIRRMember, false, D(2026, 12, 18))));
+		Assert.Equal(-3400.0, sum(InCulture("de-DE", () => lib.GetXIRR(1, 0, XIRRType.XIRRMember, false, D(2026, 12, 18)))));
 		Assert.Equal(-3430.0, sum(lib.GetXIRR(1, 0, XIRRType.XIRRMember, true)));
 		Assert.IsType<DateTime>(lib.GetXIRR(2, 0, XIRRType.XIRRMember, false).Rows[0]["TranDate"]);
 	}
@@ -130,9 +132,12 @@ public class CommonLibPolicyTests : DbTest
 	[InlineData(101, 3)]
 	[InlineData(102, 6)]
 	[InlineData(103, 1)]
-	public void GetCashOutTillDateWorksOutTheAddOnPoliciesDueDates(long policyNo, int dues)
+	[InlineData(101, 1, "S")]
+	public void GetCashOutTillDateWorksOutTheAddOnPoliciesDueDates(long policyNo, int dues, string payment = null)
 	{
 		AddLICPolicies();
+		if (payment != null)
+			Sql("UPDATE Policies SET Payment = ? WHERE PolicyNo = ?", payment, policyNo);
 		DataTable cashOut = Lib.GetCashOutTillDate(policyNo, true, D(2026, 12, 18));
 		Assert.Equal(dues, cashOut.Rows.Count);
 		Assert.Equal(D(2024, 1, 15), cashOut.Rows[0]["DueDate"]);

@@ -176,6 +176,7 @@ public class CommonLibTests : DbTest
 		master.Columns.Add("wefDate", typeof(DateTime));
 		master.Rows.Add(prodID, DateTime.Parse(wefDate));
 		Assert.Equal(exists, Lib.IsCommissionRateExist(master.Rows[0]));
+		Assert.Equal(exists, InCulture("en-GB", () => Lib.IsCommissionRateExist(master.Rows[0])));
 	}
 
 	[Fact]

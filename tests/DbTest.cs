@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.OleDb;
+using System.Globalization;
 using System.IO;
 using Bralerio.Shared.DataAccess;
 using Bralerio.Shared.VMGold;
@@ -43,4 +44,19 @@ public abstract class DbTest
 	protected static DataRow One(DataTable table) => (DataRow)Assert.Single(table.Rows);
 
 	protected static DateTime D(int year, int month, int day) => new DateTime(year, month, day);
+
+	/// <summary>What call gives under the named culture; the culture is put back after.</summary>
+	protected static T InCulture<T>(string name, Func<T> call)
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo(name);
+		try
+		{
+			return call();
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
+	}
 }

@@ -4,6 +4,7 @@ using System.Data.OleDb;
 using Bralerio.AppServices.DataAccess.IDAL.VMGold.MI;	
 using Bralerio.Shared.DataAccess;
 using System.Text;
+using System.Globalization;
 using Bralerio.AppServices.Exception;
 using Bralerio.Shared.CalculatorLibrary;
 using Bralerio.Shared.VMGold;
@@ -94,7 +95,7 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
 				strBld.Append("EXECUTE spCommissionRateDataGet ");
 				strBld.Append(prodID + ", ");
 				strBld.Append(insuID + ", ");
-				strBld.Append("#" + commDate.ToString("dd/MMM/yyyy") + "#");
+				strBld.Append("#" + commDate.ToString("dd/MMM/yyyy", CultureInfo.InvariantCulture) + "#");
 
 				dtResult = dataLibrary.GetDataTable(strBld.ToString());
 			}
@@ -117,7 +118,7 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
 			double calcVal=0;
 
 			strSql="SELECT TaxRate FROM UCTaxRateMast WHERE TaxID = " + (int)ChargesEnums.TaxTypes.ServiceTax  + 
-				" And WithEffeFrom < #" + withEffectDate.ToString("dd/MMM/yyyy") + "# ORDER BY WithEffeFrom DESC";
+				" And WithEffeFrom <= #" + withEffectDate.ToString("dd/MMM/yyyy", CultureInfo.InvariantCulture) + "# ORDER BY WithEffeFrom DESC";
 			objReturn = dataLibrary.ExecuteScalar(CommandType.Text,strSql);	
 			if (objReturn !=null)
 				calcVal = taxableAmt * (Convert.ToDouble(objReturn) / 100);

@@ -191,7 +191,7 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
 					break;
 				case "M": retVal = basicPrem * 12;
 					break;
-				case "S" : retVal = retVal;
+				case "S" : retVal = basicPrem;
 					break;												
 			}
 

@@ -3,6 +3,7 @@ using System.Data;
 using System.Data.OleDb;
 using System.ComponentModel;
 using System.Text;
+using System.Globalization;
 using System.Configuration;
 
 using Bralerio.Shared;
@@ -584,7 +585,7 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
 			bool isCommExist				=	false;
 
 			prodID	=	Convert.ToString(masterRow["ProdID"]);
-			wefDate = Convert.ToDateTime(masterRow["wefDate"]).ToShortDateString();
+			wefDate = Convert.ToDateTime(masterRow["wefDate"]).ToString("dd/MMM/yyyy", CultureInfo.InvariantCulture);
 		
 			commissionCount	=	(int)dataLibrary.ExecuteScalar(CommandType.Text,"Select Count(CommID) From UXCommMast Where ProdID ="  + prodID + " And wefDate =Format(#"+wefDate+"#,'mm-dd-yyyy')");
 			if(commissionCount == 0)
@@ -818,8 +819,8 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
 			DataRow[] dr				=	null;
 			bool isIncludeMembers		=	false;
 
-			string startDateStr		=	startDate.ToString("dd/MMM/yyyy");
-			string endDateStr		=	endDate.ToString("dd/MMM/yyyy");
+			string startDateStr		=	startDate.ToString("dd/MMM/yyyy", CultureInfo.InvariantCulture);
+			string endDateStr		=	endDate.ToString("dd/MMM/yyyy", CultureInfo.InvariantCulture);
 			try
 			{
 				if (dtMembers != null && dtMembers.Rows.Count > 0)
@@ -914,8 +915,8 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
 			StringBuilder membVList		=	new StringBuilder();
 			DataTable dtMembID			=	null;
 
-			string startDateStr		=	startDate.ToString("dd/MMM/yyyy");
-			string endDateStr		=	endDate.ToString("dd/MMM/yyyy");
+			string startDateStr		=	startDate.ToString("dd/MMM/yyyy", CultureInfo.InvariantCulture);
+			string endDateStr		=	endDate.ToString("dd/MMM/yyyy", CultureInfo.InvariantCulture);
 			try
 			{
 				if (dtMembers != null && dtMembers.Rows.Count > 0)
@@ -1084,7 +1085,7 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
 						}
 						else
 						{
-							insertQry.Append(viewID[i].Row[columnName[j]].ToString());
+							insertQry.Append(Convert.ToString(viewID[i].Row[columnName[j]], CultureInfo.InvariantCulture));
 						}
 						if (j+1 < columnName.Length)
 						{
@@ -1125,7 +1126,7 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
 		{
 			object id						=	dataLibrary.ExecuteScalar(CommandType.Text,"SELECT CommBillID FROM UXCommBillMast WHERE BillCode = '" + EscapeSqlText(billCode) + "' AND AgenID = " + agenID );
 
-			if(id != null || id != System.DBNull.Value)
+			if(id != null && id != System.DBNull.Value)
 			{
 				return Convert.ToInt32(id);
 			}
@@ -1358,6 +1359,7 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
 								break;
 
 							case "O":										// if pay mode is one time
+							default:										// or single, or one not known
 								dueDate			=	tillDate.AddDays(1);	// to get out of the 'while' loop
 								break;
 						}
@@ -1367,7 +1369,7 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
 				{
 					// to get records from db
 					dtRetTable	=	dataLibrary.GetDataTable("SELECT DueDate, PaymMode, InstPrem FROM UXPoliPremSche WHERE PoliKey = " + poliKey 
-						+ " AND DueDate <= #" + tillDate.ToString("dd/MMM/yyyy") + "#");
+						+ " AND DueDate <= #" + tillDate.ToString("dd/MMM/yyyy", CultureInfo.InvariantCulture) + "#");
 				} // else
 			} // try
 			catch
@@ -1689,7 +1691,7 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
 					strQuery.Append("SELECT UXPremDepo.PremDepoKey,UXPremDepo.Dishonoured FROM UXPremDepo ");
 					strQuery.Append("INNER JOIN UXCommReceivable ON UXPremDepo.PremDepoKey = UXCommReceivable.PremDepoKey ");
 					strQuery.Append("WHERE UXPremDepo.PoliKey = " + Convert.ToInt32(premiumData["PoliKey"]));
-					strQuery.Append(" AND UXCommReceivable.DueDate = #" + dueDate.ToString("dd/MMM/yyyy") + "#");
+					strQuery.Append(" AND UXCommReceivable.DueDate = #" + dueDate.ToString("dd/MMM/yyyy", CultureInfo.InvariantCulture) + "#");
 					strQuery.Append(" AND UXPremDepo.TranType = '" + EscapeSqlText(premiumData["TranType"].ToString()) + "'");
                     strQuery.Append(" AND UXPremDepo.Dishonoured = 0");
 					if (premiumData["PremDepoKey"] != System.DBNull.Value)

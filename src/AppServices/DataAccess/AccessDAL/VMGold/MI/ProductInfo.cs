@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Text;
+using System.Globalization;
 using Bralerio.Shared.DataAccess;
 using Bralerio.AppServices.DataAccess.IDAL.VMGold.MI;
 using System.Data;
@@ -388,7 +389,7 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
                     queryBuilder.Append("SELECT UXPremDepo.PremDepoKey,UXPremDepo.Dishonoured FROM UXPremDepo ");
                     queryBuilder.Append("INNER JOIN UXCommReceivable ON UXPremDepo.PremDepoKey = UXCommReceivable.PremDepoKey ");
                     queryBuilder.Append("WHERE UXPremDepo.PoliKey = " + Convert.ToInt32(premiumData["PoliKey"]));
-                    queryBuilder.Append(" AND UXCommReceivable.DueDate = #" + tempDueDate.ToString("dd/MMM/yyyy") + "#");
+                    queryBuilder.Append(" AND UXCommReceivable.DueDate = #" + tempDueDate.ToString("dd/MMM/yyyy", CultureInfo.InvariantCulture) + "#");
                     queryBuilder.Append(" AND UXPremDepo.TranType = '" + EscapeSqlText(premiumData["TranType"].ToString()) + "'");
                     queryBuilder.Append(" AND UXPremDepo.Dishonoured = 0");
                     if (premiumData["PremDepoKey"] != DBNull.Value)

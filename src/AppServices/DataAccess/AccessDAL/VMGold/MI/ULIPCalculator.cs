@@ -2,6 +2,7 @@
 
 using System;
 using System.Text;
+using System.Globalization;
 using System.Data;
 using System.Data.OleDb; // for DB error handling
 
@@ -55,11 +56,11 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
             {
                 strSqlString.Append("Select * From UXPoliAdmiChar");
                 strSqlString.Append(" Where ProdID = " + prodID);
-                strSqlString.Append(" And #" + calcDate.ToString("dd/MMM/yyyy") + "# Between CharStarDate And CharEndDate ");
+                strSqlString.Append(" And #" + calcDate.ToString("dd/MMM/yyyy", CultureInfo.InvariantCulture) + "# Between CharStarDate And CharEndDate ");
                 strSqlString.Append(" And Mode='" + EscapeSql(mode) + "'");
                 strSqlString.Append(" And Instr(1,PaymMode,'" + EscapeSql(payMode) + "', 1)");
-                strSqlString.Append(" And " + sumAssu + " Between SumFrom and SumTo ");
-                strSqlString.Append(" And " + premium + " Between PremFrom and PremTo ");
+                strSqlString.Append(" And " + sumAssu.ToString(CultureInfo.InvariantCulture) + " Between SumFrom and SumTo ");
+                strSqlString.Append(" And " + premium.ToString(CultureInfo.InvariantCulture) + " Between PremFrom and PremTo ");
                 dtPolicyAdminCharges = dataLibrary.GetDataTable(strSqlString.ToString());
             }
             catch (OleDbException odbe)
@@ -102,7 +103,7 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
             {
                 strSqlString.Append("EXECUTE spPremAllocChargesDataGet ");
                 strSqlString.Append(prodID + ", ");
-                strSqlString.Append("#" + calcDate.ToString("dd/MMM/yyyy") + "#");
+                strSqlString.Append("#" + calcDate.ToString("dd/MMM/yyyy", CultureInfo.InvariantCulture) + "#");
                 dtPremAllocCharges = dataLibrary.GetDataTable(strSqlString.ToString());
             }
             catch (OleDbException odbe)
@@ -124,7 +125,7 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
             {
                 strSqlString.Append(" Select * from UXFundManaChar Where ");
                 strSqlString.Append(" ProdID = " + prodID + " And  FundID = " + fundID);
-                strSqlString.Append(" And #" + calcDate.ToString("dd/MMM/yyyy") + "# Between CharStarDate and CharEndDate ");
+                strSqlString.Append(" And #" + calcDate.ToString("dd/MMM/yyyy", CultureInfo.InvariantCulture) + "# Between CharStarDate and CharEndDate ");
                 dtFundManageCharges = dataLibrary.GetDataTable(strSqlString.ToString());
             }
             catch (OleDbException odbe)

@@ -5,6 +5,7 @@
 ////Import System Namespaces
 using System;
 using System.Data;
+using System.Globalization;
 #endregion
 
 #region Bralerio.AppServices.DataAccess Using Directives
@@ -52,7 +53,7 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
             DataTable dtXIR = null;
             try
             {
-                strTillDate = tillDate.ToString("dd/MMM/yyyy");
+                strTillDate = tillDate.ToString("dd/MMM/yyyy", CultureInfo.InvariantCulture);
                 if (showVMProData && insuId==0)
                 {
                     strQuery = "EXECUTE spXIRRInsuPoliFundTranWithVMProGet " + poliKey + @","  + fundID + @" ,#"+ strTillDate + @"#";
@@ -80,7 +81,7 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
             string strQuery = "";
             try
             {
-                string strTillDate = tillDate.ToString("dd/MMM/yyyy");
+                string strTillDate = tillDate.ToString("dd/MMM/yyyy", CultureInfo.InvariantCulture);
 
                 if (isGroupMemeberXIRR == XIRRType.XIRRGroup)
                 {
