@@ -285,14 +285,14 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
 		/// <returns></returns>
 		public int GetNewID(IDbTransaction transaction)
 		{
-			string sProcName				=	"";
+			string sqlQuery					=	"";
 			int idVal						=	1;
 			DataTable dtIDVal				=	null;
 			
 			try
 			{
-				sProcName	= " Select @@identity ";
-				dtIDVal = dataLibrary.GetDataTable(transaction, sProcName);
+				sqlQuery	= " Select @@identity ";
+				dtIDVal = dataLibrary.GetDataTable(transaction, sqlQuery);
 				idVal	= System.Convert.ToInt32(dtIDVal.Rows[0][0]);
 			}
 			catch(System.Data.OleDb.OleDbException  Ex)
@@ -311,7 +311,7 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
 		/// <returns></returns>
 		public int GetMasterNewID(string tableName, string columName, IDbTransaction transaction)
 		{
-			string sProcName				=	"";
+			string sqlQuery					=	"";
 			int idVal						=	1;
 			object objIDVal					=	null;
 			
@@ -319,8 +319,8 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
 			{
 				if (transaction == null)
 				{
-					sProcName	= " Select Max(" + columName +") as NewID From " + tableName;
-					objIDVal = dataLibrary.ExecuteScalar(CommandType.Text, sProcName);
+					sqlQuery	= " Select Max(" + columName +") as NewID From " + tableName;
+					objIDVal = dataLibrary.ExecuteScalar(CommandType.Text, sqlQuery);
 
 					if(objIDVal != System.DBNull.Value)
 					{
@@ -329,8 +329,8 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
 				}
 				else
 				{
-					sProcName	= " Select Max(" + columName +") as NewID From " + tableName;
-					objIDVal = dataLibrary.ExecuteScalar(transaction, CommandType.Text, sProcName);
+					sqlQuery	= " Select Max(" + columName +") as NewID From " + tableName;
+					objIDVal = dataLibrary.ExecuteScalar(transaction, CommandType.Text, sqlQuery);
 
                     if (objIDVal != System.DBNull.Value)
 					{
@@ -492,8 +492,8 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
 		public byte GetBackupNoOfDays()
 		{
 			byte noOfDays;
-			DataTable dtBackupDaysUICommit = dataLibrary.GetDataTable("Select IIF(Isnull(settValue) ,1,settValue) as settValu  From UCApplDefaSett WHERE SettMastID = 13");
-			noOfDays							=	Convert.ToByte(dtBackupDaysUICommit.Rows[0]["SettValu"]);
+			DataTable dtBackupDays = dataLibrary.GetDataTable("Select IIF(Isnull(settValue) ,1,settValue) as settValu  From UCApplDefaSett WHERE SettMastID = 13");
+			noOfDays							=	Convert.ToByte(dtBackupDays.Rows[0]["SettValu"]);
 			return noOfDays;
 		}
 
@@ -577,8 +577,8 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
 		/// <returns>returns true or false</returns>
 		public bool IsCommissionRateExist(DataRow masterRow)
 		{
-			DateTime getMax					=	DateTime.Now;
-			DateTime getMin					=	DateTime.Now;
+			DateTime minWefDate				=	DateTime.Now;
+			DateTime maxWefDate				=	DateTime.Now;
 			int commissionCount				=	0;
 			string prodID					=	"";
 			string wefDate					=	"";
@@ -593,9 +593,9 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
 				commissionCount		=	(int)dataLibrary.ExecuteScalar(CommandType.Text,"Select Count(*) from UXCommMast Where ProdID =" + prodID);
 				if(commissionCount >1)
 				{
-					getMax			=	(DateTime)dataLibrary.ExecuteScalar(CommandType.Text,"Select (Min(wefDate)) from UXCommMast Where ProdID =" + prodID);
-					getMin			=	(DateTime)dataLibrary.ExecuteScalar(CommandType.Text,"Select (Max(wefDate)) from UXCommMast Where ProdID ="+ prodID);
-					if(DateTime.Compare(Convert.ToDateTime(masterRow["wefDate"]),Convert.ToDateTime(getMin))== -1 && DateTime.Compare(Convert.ToDateTime(masterRow["wefDate"]),Convert.ToDateTime(getMax)) == 1 )
+					minWefDate		=	(DateTime)dataLibrary.ExecuteScalar(CommandType.Text,"Select (Min(wefDate)) from UXCommMast Where ProdID =" + prodID);
+					maxWefDate		=	(DateTime)dataLibrary.ExecuteScalar(CommandType.Text,"Select (Max(wefDate)) from UXCommMast Where ProdID ="+ prodID);
+					if(DateTime.Compare(Convert.ToDateTime(masterRow["wefDate"]),Convert.ToDateTime(maxWefDate))== -1 && DateTime.Compare(Convert.ToDateTime(masterRow["wefDate"]),Convert.ToDateTime(minWefDate)) == 1 )
 					{
 						isCommExist	=	true;
 					}
@@ -1445,14 +1445,14 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
 		/// <returns>Temporary table name</returns>
 		private string CreateDynamicTable(IDbConnection conn, string tableName, DataView viewID, string[] columnName)
 		{
-			string createQry					=	null;
+			string dropQry						=	null;
 			string strTableName					=	tableName;
 			StringBuilder strQry				=	new StringBuilder();
 
 			try
 			{
-				createQry	=	"Drop Table " + strTableName.ToString()  + "";
-				dataLibrary.ExecuteNonQuery(conn, CommandType.Text, createQry);
+				dropQry	=	"Drop Table " + strTableName.ToString()  + "";
+				dataLibrary.ExecuteNonQuery(conn, CommandType.Text, dropQry);
 			}
 			catch(OleDbException)
 			{}
@@ -1586,17 +1586,17 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
 		public bool IsPremDepoOrRecordUpdated(int poliKey)
 		{
 			bool isModified					=	false;
-			int noOfModified				=	0;
+			int noOfPremDepo				=	0;
 			
-			noOfModified					=	Convert.ToInt32(dataLibrary.ExecuteScalar(CommandType.Text,"SELECT COUNT(PremDepoKey) FROM UXPremDepo WHERE PoliKey=" + poliKey));
+			noOfPremDepo					=	Convert.ToInt32(dataLibrary.ExecuteScalar(CommandType.Text,"SELECT COUNT(PremDepoKey) FROM UXPremDepo WHERE PoliKey=" + poliKey));
 
 			//when multiple records
-			if(noOfModified > 1)
+			if(noOfPremDepo > 1)
 			{
 				isModified	=	true;
 			}
 				//when one record and modified
-			else if (noOfModified == 1)
+			else if (noOfPremDepo == 1)
 			{
 				isModified		=	Convert.ToBoolean(dataLibrary.ExecuteScalar(CommandType.Text,"SELECT IIf(ModiOn>CreaOn,true,false) FROM UXPremDepo WHERE PoliKey=" + poliKey));
 				if(!isModified)
@@ -1604,7 +1604,7 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
 					isModified	=	Convert.ToBoolean(dataLibrary.ExecuteScalar(CommandType.Text,"SELECT IIf(COUNT(C.PoliKey)>0,1,0) FROM (UXCommReceived A INNER JOIN UXCommReceivable B ON A.ReceivableID = B.ReceivableID)INNER JOIN UXPremDepo C ON C.PremDepoKey = B.PremDepoKey WHERE C.PoliKey = " + poliKey));
 				}
 			}			
-			else if(noOfModified < 1)
+			else if(noOfPremDepo < 1)
 			{
 				isModified		=	false;
 			}
@@ -1619,15 +1619,15 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
 		public object GetPolicyLastPremDepoDueDate(int poliKey)
 		{
 			object dueDate					=	null;
-			int noOfModified				=	Convert.ToInt32(dataLibrary.ExecuteScalar(CommandType.Text,"SELECT COUNT(PremDepoKey) FROM UXPremDepo WHERE PoliKey=" + poliKey));
+			int noOfPremDepo				=	Convert.ToInt32(dataLibrary.ExecuteScalar(CommandType.Text,"SELECT COUNT(PremDepoKey) FROM UXPremDepo WHERE PoliKey=" + poliKey));
 
 			//when multiple records
-			if(noOfModified > 1)
+			if(noOfPremDepo > 1)
 			{
 				dueDate	=	dataLibrary.ExecuteScalar(CommandType.Text,"SELECT MAX(DueTo) FROM UXPremDepo WHERE PoliKey =" + poliKey);
 			}
 			//when one record
-			else if (noOfModified == 1)
+			else if (noOfPremDepo == 1)
 			{
 				bool isModified				=	Convert.ToBoolean(dataLibrary.ExecuteScalar(CommandType.Text,"SELECT IIf(ModiOn>CreaOn,true,false) FROM UXPremDepo WHERE PoliKey=" + poliKey));
 				if(isModified)
@@ -1640,7 +1640,7 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
 				}
 			}
 				//when no record
-			else if(noOfModified < 1)
+			else if(noOfPremDepo < 1)
 			{
 				// no premium is paid
 				dueDate		=	DBNull.Value;
@@ -1768,14 +1768,14 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
 		public DataTable GetAgencyData()
 		{
 			DataTable dtGetAgencyDetails		=	null;
-			String retVal						=	"";
+			String sqlQuery						=	"";
 
 			try
 			{
-				retVal					=	"SELECT Max(UXAgenMast.InsuID) AS InsuID, Count(UXPolicy.PoliNumb) AS PolicyCount" + 
+				sqlQuery				=	"SELECT Max(UXAgenMast.InsuID) AS InsuID, Count(UXPolicy.PoliNumb) AS PolicyCount" + 
 											" FROM UXAgenMast LEFT JOIN UXPolicy ON UXAgenMast.AgenID = UXPolicy.AgenID" +
 											" GROUP BY UXAgenMast.AgenID";
-				dtGetAgencyDetails 			= 	dataLibrary.GetDataTable(retVal);
+				dtGetAgencyDetails 			= 	dataLibrary.GetDataTable(sqlQuery);
 			}
 			catch(OleDbException Ex)
 			{

@@ -368,8 +368,8 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
         public bool ValidPremMode(int ProdId, string paymMode)
         {
             bool isValid = false;
-            string paymMoes = Convert.ToString(dataLibrary.ExecuteScalar(CommandType.Text, "SELECT ModeAllo FROM UXProdMast WHERE ProdID=" + ProdId));
-            if (paymMoes.IndexOf(paymMode) >= 0)
+            string paymModes = Convert.ToString(dataLibrary.ExecuteScalar(CommandType.Text, "SELECT ModeAllo FROM UXProdMast WHERE ProdID=" + ProdId));
+            if (paymModes.IndexOf(paymMode) >= 0)
                 isValid = true;
             return isValid;
         }
