@@ -125,7 +125,7 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
 							break;
 					}
 
-					intCommPoliYear = Convert.ToInt32(Bralerio.Shared.DateLibrary.CalculateAge(true, Convert.ToDateTime(dtPolicyDetails.Rows[iRows]["CommDate"]), dtValue)) + 1;
+					intCommPoliYear = Bralerio.Shared.DateLibrary.CalculateAge(true, Convert.ToDateTime(dtPolicyDetails.Rows[iRows]["CommDate"]), dtValue) + 1;
 		
 					for (int iRow = 0;iRow < dtCommisionRateDetails.Rows.Count;iRow++)
 					{

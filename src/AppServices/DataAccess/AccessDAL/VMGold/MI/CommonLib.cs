@@ -198,7 +198,7 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
 					{						
 						strValue	=	tblID.Rows[i][columnName].ToString();
 					}
-					insertQry	=	"INSERT INTO "	+	 strTableName.ToString( )	+	" VALUES ("	 + strValue.ToString( )	+")";
+					insertQry	=	"INSERT INTO "	+	 strTableName	+	" VALUES ("	 + strValue	+")";
 					dataLibrary.ExecuteNonQuery(conn, CommandType.Text, insertQry);
 				}
 			}
@@ -243,7 +243,7 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
 					{						
 						strValue	=	viewID[i].Row[columnName].ToString();
 					}
-					insertQry	=	"Insert Into "	+ strTableName.ToString()	+	" values  ("	+	strValue.ToString()	 +	")";
+					insertQry	=	"Insert Into "	+ strTableName	+	" values  ("	+	strValue	 +	")";
 					dataLibrary.ExecuteNonQuery(conn, CommandType.Text, insertQry);
 				}
 			}
@@ -595,7 +595,7 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
 				{
 					minWefDate		=	(DateTime)dataLibrary.ExecuteScalar(CommandType.Text,"Select (Min(wefDate)) from UXCommMast Where ProdID =" + prodID);
 					maxWefDate		=	(DateTime)dataLibrary.ExecuteScalar(CommandType.Text,"Select (Max(wefDate)) from UXCommMast Where ProdID ="+ prodID);
-					if(DateTime.Compare(Convert.ToDateTime(masterRow["wefDate"]),Convert.ToDateTime(maxWefDate))== -1 && DateTime.Compare(Convert.ToDateTime(masterRow["wefDate"]),Convert.ToDateTime(minWefDate)) == 1 )
+					if(DateTime.Compare(Convert.ToDateTime(masterRow["wefDate"]),maxWefDate)== -1 && DateTime.Compare(Convert.ToDateTime(masterRow["wefDate"]),minWefDate) == 1 )
 					{
 						isCommExist	=	true;
 					}
@@ -1076,7 +1076,7 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI
 				for(int i = 0; i	<	n; i++)
 				{
 					insertQry				=	new StringBuilder();
-					insertQry.Append("Insert Into "	+ strTableName.ToString()	+	" values (");
+					insertQry.Append("Insert Into "	+ strTableName	+	" values (");
 					for(int j = 0; j < columnName.Length; j++)
 					{
 						if (viewID[i].Row[columnName[j]].GetType() == typeof (string))
