@@ -5,6 +5,7 @@ using System.Data.OleDb;
 using System.IO;
 using Bralerio.AppServices.DataAccess.AccessDAL.VMGold.MI;
 using Bralerio.AppServices.DataAccess.IDAL.VMGold.MI;
+using Bralerio.Shared.CalculatorLibrary;
 using Bralerio.Shared.DataAccess;
 using Bralerio.Shared.VMGold;
 
@@ -12,7 +13,7 @@ namespace Example
 {
 	/// <summary>
 	/// Builds the application database from Schema.sql when it is missing, puts in a product, a policy and
-	/// rates, and prints what a few jobs of the data access layer return.
+	/// rates, and prints what a few methods of the data access layer return.
 	/// </summary>
 	public class Program
 	{
@@ -57,8 +58,8 @@ namespace Example
 						dataLib.ExecuteNonQuery(conn, CommandType.Text, statement);
 				Insert(conn, "INSERT INTO UXProdMast (ProdID, InsuID, ALB, MiniTerm, MaxiTerm, MiniSum, MaxiSum, MiniAge, MaxiAge, TermPTSame, PremCeasAge, InForce, EffeDate, ModeAllo, JoinLifeAvai) VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?)",
 					1, 1, false, 5, 30, 50000.0, 5000000.0, 18, 60, true, 70, true, new DateTime(2020, 4, 1), "YHQM", false);
-				Insert(conn, "INSERT INTO UCTaxRateMast (TaxID, WithEffeFrom, TaxRate) VALUES (?, ?, ?)", 1, new DateTime(2020, 4, 1), 12.36);
-				Insert(conn, "INSERT INTO UCTaxRateMast (TaxID, WithEffeFrom, TaxRate) VALUES (?, ?, ?)", 1, new DateTime(2025, 6, 1), 18.0);
+				Insert(conn, "INSERT INTO UCTaxRateMast (TaxID, WithEffeFrom, TaxRate) VALUES (?, ?, ?)", (int)ChargesEnums.TaxTypes.ServiceTax, new DateTime(2020, 4, 1), 12.36);
+				Insert(conn, "INSERT INTO UCTaxRateMast (TaxID, WithEffeFrom, TaxRate) VALUES (?, ?, ?)", (int)ChargesEnums.TaxTypes.ServiceTax, new DateTime(2025, 6, 1), 18.0);
 				Insert(conn, "INSERT INTO UXPolicy (InsuID, PoliNumb, AgenID, MembID) VALUES (?, ?, ?, ?)", 1, "P-1001", 1, 1);
 				Insert(conn, "INSERT INTO UXPremDepo (PoliKey, TranType, Dishonoured, DueTo, CreaOn, ModiOn) VALUES (?, ?, ?, ?, ?, ?)",
 					1, "P", false, new DateTime(2024, 1, 15), new DateTime(2024, 1, 15), new DateTime(2024, 1, 15));
